@@ -1,0 +1,96 @@
+using System;
+
+namespace App.Tagging
+{
+	/// <summary>
+	/// Holds RSA parts parsed by subclasses; any part may stay null and CreateKey decides which key
+	/// objects can be built.
+	/// </summary>
+	internal abstract class RsaKeyParserBase : KeyParserBase
+	{
+		protected internal BigNumber Modulus;
+
+		protected internal BigNumber PublicExponent;
+
+		protected internal BigNumber PrivateExponent;
+
+		protected internal BigNumber Prime1;
+
+		protected internal BigNumber Prime2;
+
+		protected internal BigNumber Exponent1;
+
+		protected internal BigNumber Exponent2;
+
+		protected internal BigNumber Coefficient;
+
+		protected internal RsaKeyParserBase()
+		{
+			this.Modulus = null;
+			this.PublicExponent = null;
+			this.PrivateExponent = null;
+			this.Prime1 = null;
+			this.Prime2 = null;
+			this.Exponent1 = null;
+			this.Exponent2 = null;
+			this.Coefficient = null;
+			this.KeyType = 1;
+		}
+
+		protected internal void CreateKey(string p)
+		{
+			if (this.Modulus == null)
+			{
+				throw new ControlException(280, "RSA key data contained no modulus.");
+			}
+			// At least one exponent is required; with only a public exponent no private key is
+			// created.
+			if (this.PublicExponent == null && this.PrivateExponent == null)
+			{
+				throw new ControlException(280, "RSA key data contained no public or private values.");
+			}
+			try
+			{
+				AsymmetricProvider nq = KeyParserBase.CreateProvider("RSA", p);
+				if (this.PublicExponent != null)
+				{
+					this.KeyParameters = nq.s(new RsaPublicParameters(this.Modulus, this.PublicExponent));
+				}
+				if (this.PrivateExponent != null)
+				{
+					// Full CRT parameters need the public exponent and both primes; otherwise only
+					// modulus and private exponent are used.
+					if (this.PublicExponent != null && this.Prime1 != null && this.Prime2 != null)
+					{
+						if (this.Exponent1 == null)
+						{
+							// Missing CRT exponents are derived from the private exponent and the
+							// prime adjusted by the constant, as used for raw keys without them.
+							this.Exponent1 = this.PrivateExponent.K(this.Prime1.a(BigNumber.hl));
+						}
+						if (this.Exponent2 == null)
+						{
+							this.Exponent2 = this.PrivateExponent.K(this.Prime2.a(BigNumber.hl));
+						}
+						if (this.Coefficient == null)
+						{
+							// The coefficient is derived from the two primes when not supplied.
+							this.Coefficient = this.Prime2.b(this.Prime1);
+						}
+						this.Key = nq.Y(new RsaPrivateParameters(this.Modulus, this.PublicExponent, this.PrivateExponent, this.Prime1, this.Prime2, this.Exponent1, this.Exponent2, this.Coefficient));
+					}
+					else
+					{
+						this.Key = nq.Y(new RsaPrivateExponentParameters(this.Modulus, this.PrivateExponent));
+					}
+				}
+			}
+			catch (Exception)
+			{
+				// Any provider failure is reported as invalid key data rather than a password
+				// error.
+				throw new ControlException(280, "Could not validate RSA key data.");
+			}
+		}
+	}
+}

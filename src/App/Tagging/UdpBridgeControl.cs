@@ -1,0 +1,77 @@
+using System.Net.Sockets;
+
+namespace App.Tagging
+{
+	internal class UdpBridgeControl : UdpControl
+	{
+		private IDataSink sink;
+		internal UdpBridgeControl(object sink, object owner) : base(owner)
+		{
+			if (sink is IDataSink)
+			{
+				this.sink = (IDataSink)sink;
+			}
+		}
+		protected override string GetLocalHostName()
+		{
+			return "";
+		}
+		protected override void OpenSocket()
+		{
+			base.OpenSocket();
+
+			if (qosTrafficType != 0 || qosParameter != 0)
+				SocketNative.m(null, socket, ref qosHandle, qosTrafficType, ref qosFlowId, qosParameter);
+		}
+
+		protected override void CloseSocket()
+		{
+			if (qosTrafficType != 0 || qosParameter != 0)
+				SocketNative.m(socket, null, ref qosHandle, qosTrafficType, ref qosFlowId, qosParameter);
+
+			base.CloseSocket();
+		}
+
+		internal protected override string ProcessOption(OptionReader option)
+		{
+			if (option.X("UseConnection"))
+			{
+				if (!option.wj())
+				{
+					SetUseConnection(option.wl());
+					return CommonStrings.ql;
+				}
+				else
+				{
+					return CommonStrings.ql + GetUseConnection();
+				}
+			}
+			else
+			{
+				return base.ProcessOption(option);
+			}
+		}
+		//	notification functions ////////////
+		public override void OnDataReceived(byte[] data, string address, int port)
+		{
+			if (this.sink != null && qy == null)
+			{
+				this.sink.m(data, address, port);
+			}
+		}
+		public override void OnError(int code, string message)
+		{
+			if (this.sink != null)
+			{
+				this.sink.m(code, message);
+			}
+		}
+		public override void OnWriteReady()
+		{
+			if (sink != null && qy == null)
+			{
+				sink.m();
+			}
+		}
+	}
+}
