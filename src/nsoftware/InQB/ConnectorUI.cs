@@ -177,7 +177,7 @@ namespace nsoftware.InQB
 			restart.Enabled = QBConnectorServer.Instance.CanRestart;
 			toolStrip1.Refresh();
 
-			if (QBConnectorServer.Instance.State == QBConnectorService.ServiceState.SS_STARTED)
+			if (QBConnectorServer.Instance.State == QBConnectorServer.STATE_STARTED)
 			{
 				notifyIcon.Icon = this.Icon = Properties.Resources.app_active;
 			}
