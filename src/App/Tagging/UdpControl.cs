@@ -565,10 +565,8 @@ namespace App.Tagging
 				if (socket == null)
 				{
 					socket = new Socket(GetAddressFamily(), GetSocketType(), GetProtocolType());
-					if (shareLocalPort)
-					{
-						socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
-					}
+					// Set either way: some runtimes share the address unless told not to.
+					socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, shareLocalPort ? 1 : 0);
 
 					if (localAddress == null && localHost.Length == 0)
 					{
