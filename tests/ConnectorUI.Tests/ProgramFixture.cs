@@ -83,6 +83,37 @@ namespace ConnectorUI.Tests
 			typeof(MornitorService).GetField("m_Instance", Any).SetValue(null, null);
 		}
 
+		/// <summary>
+		/// Opens the window on the UI thread, runs body with it, and ends it as exit() does.
+		/// </summary>
+		protected static void WithWindow(Action<nsoftware.InQB.ConnectorUI> body)
+		{
+			OnUiThread(() =>
+			{
+				var ui = new nsoftware.InQB.ConnectorUI(new string[0]);
+				ui.Show();
+				try
+				{
+					body(ui);
+				}
+				finally
+				{
+					typeof(nsoftware.InQB.ConnectorUI).GetField("_forceClose", Any).SetValue(ui, true);
+					ui.Close();
+				}
+			});
+		}
+
+		protected static string Status(nsoftware.InQB.ConnectorUI ui)
+		{
+			return Get<RichTextBox>(ui, "rtxtStatus").Text;
+		}
+
+		protected static void Idle()
+		{
+			QBConnectorServer.Instance.CheckState();
+		}
+
 		protected static T Get<T>(object target, string field)
 		{
 			return (T)target.GetType().GetField(field, Any).GetValue(target);

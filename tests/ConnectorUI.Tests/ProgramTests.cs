@@ -11,37 +11,6 @@ namespace ConnectorUI.Tests
 {
 	public class ProgramTests : ProgramTest
 	{
-		/// <summary>
-		/// Opens the window on the UI thread, runs body with it, and ends it as exit() does.
-		/// </summary>
-		void WithWindow(Action<nsoftware.InQB.ConnectorUI> body)
-		{
-			OnUiThread(() =>
-			{
-				var ui = new nsoftware.InQB.ConnectorUI(new string[0]);
-				ui.Show();
-				try
-				{
-					body(ui);
-				}
-				finally
-				{
-					typeof(nsoftware.InQB.ConnectorUI).GetField("_forceClose", Any).SetValue(ui, true);
-					ui.Close();
-				}
-			});
-		}
-
-		static string Status(nsoftware.InQB.ConnectorUI ui)
-		{
-			return Get<RichTextBox>(ui, "rtxtStatus").Text;
-		}
-
-		static void Idle()
-		{
-			QBConnectorServer.Instance.CheckState();
-		}
-
 		[Fact]
 		public void WindowOpensWithTheIniValuesAndUsers()
 		{
