@@ -245,6 +245,13 @@ namespace ConnectorUI.Tests
 
 				Assert.Contains("Version: 6.0.5050", Answer(() => Call(ui, "OnToolStripClick_About"), Reply(DialogResult.OK))[0]);
 
+				// With no program on PATH to open the site, Help writes the failure to the status box.
+				string path = Environment.GetEnvironmentVariable("PATH");
+				Environment.SetEnvironmentVariable("PATH", Dir);
+				try { Call(ui, "OnToolStripClick_Help"); }
+				finally { Environment.SetEnvironmentVariable("PATH", path); }
+				Assert.Contains("Error: An error occurred while attempting to access the help:", Status(ui));
+
 				Idle();
 				Call(ui, "OnToolStripClick_Start");
 				Assert.True(Pump(() => { Idle(); return QBConnectorServer.Instance.IsStarted; }));
