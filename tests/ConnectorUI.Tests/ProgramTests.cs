@@ -83,6 +83,7 @@ namespace ConnectorUI.Tests
 			{
 				var grid = Get<DataGridView>(ui, "dgvUsers");
 				var apply = Get<ToolStripButton>(ui, "apply");
+				grid.CurrentCell = grid.Rows[0].Cells[0];
 				var said = Answer(() => Call(ui, "OnButtonClick_AddUser"),
 					Fill("btnOK", "txtName", ""), Reply(DialogResult.OK),
 					Fill("btnOK", "txtName", "bob"), Reply(DialogResult.OK),
@@ -90,6 +91,7 @@ namespace ConnectorUI.Tests
 				Assert.Equal(new[] { "Add User", "The user name can not be empty.", "Add User", "The user 'bob' already exists.", "Add User" }, said);
 				Assert.Equal(new[] { "alice", "bob", "carol" }, Configs.Instance.Users.Select(u => u.Name));
 				Assert.Equal("carol", grid.Rows[2].Cells[0].Value);
+				Assert.Equal(new[] { grid.Rows[2] }, grid.SelectedRows.Cast<DataGridViewRow>());
 				Assert.Equal("dontcare", Configs.Instance.Users[2].ConnMode);
 				Assert.True(apply.Enabled);
 				Call(ui, "OnToolStripClick_SaveChanges");

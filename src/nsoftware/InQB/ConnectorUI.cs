@@ -283,7 +283,7 @@ namespace nsoftware.InQB
 				// Grid rows and Configs.Instance.Users must keep the same order, since edit and
 				// delete use one row index for both. A new user is appended to both.
 				dgvUsers.Rows.Add(new object[] { user.Name, user.CompanyFile, user.AppName, user.DisplayConnMode, user.DisplayAuthMode });
-				dgvUsers.Rows[dgvUsers.Rows.Count-1].Selected = true;
+				dgvUsers.CurrentCell = dgvUsers.Rows[dgvUsers.Rows.Count-1].Cells[0];
 				Configs.Instance.Users.Add(user);
 				Configs.Instance.MarkChanged(true);
 			}
