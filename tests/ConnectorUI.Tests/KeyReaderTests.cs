@@ -175,6 +175,9 @@ namespace ConnectorUI.Tests
 			Assert.Equal("RSA key data contained no modulus.", Assert.Throws<ControlException>(() => rsa.CreateKey(null)).Message);
 			rsa.Modulus = new BigNumber(1, new byte[] { 0, 0xC5 });
 			Assert.Equal("RSA key data contained no public or private values.", Assert.Throws<ControlException>(() => rsa.CreateKey(null)).Message);
+			// A private exponent with no public exponent and no primes: the framework rejects it.
+			rsa.PrivateExponent = one;
+			Assert.Equal("Could not validate RSA key data.", Assert.Throws<ControlException>(() => rsa.CreateKey(null)).Message);
 
 			var dsa = new DsaParts();
 			dsa.Prime = one;
