@@ -177,7 +177,10 @@ namespace ConnectorUI.Tests
 				Assert.True(Pump(() => Status(ui).Contains("listening on port 2095")), Status(ui));
 				Assert.NotEqual(pid, Utils.GetQBConnectorProcId("QBConnectorService.exe"));
 
-				Assert.Contains("Restarting QB Connector.", Status(ui));
+				var status = Get<RichTextBox>(ui, "rtxtStatus");
+				status.Select(0, status.TextLength);
+				Call(ui, "OnToolStripClick_CopyLog");
+				Assert.Contains("Restarting QB Connector.", Clipboard.GetText());
 				Call(ui, "OnToolStripClick_ClearLog");
 				Assert.Equal("", Status(ui));
 			});
