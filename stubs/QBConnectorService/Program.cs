@@ -17,8 +17,6 @@ using System.Threading;
 
 static class Program
 {
-    const string ServiceName = "QB Connector V6";
-
     static readonly string Exe = typeof(Program).Assembly.Location;
     static readonly string Dir = Path.GetDirectoryName(Exe);
     static readonly string Ini = Path.Combine(Dir, "QBConnectorService.ini");
@@ -91,7 +89,7 @@ static class Program
 
     static int Run()
     {
-        using (var udp = new UdpClient("127.0.0.1", 0))
+        using (var udp = new UdpClient())
         {
             DateTime stamp = DateTime.MinValue;
             int logPort = 0;
@@ -104,10 +102,9 @@ static class Program
                     var options = ReadIni(out users);
                     string port = Get(options, "port", "2080");
                     logPort = int.Parse(Get(options, "logport", port));
-                    udp.Connect("127.0.0.1", logPort);
                     var lines = new List<string>();
                     if (stamp != DateTime.MinValue) lines.Add("Configuration file changed, settings reloaded.");
-                    lines.Add("QB Connector listening on port " + port + ".");
+                    lines.Add("Listening on port " + port + ".");
                     lines.Add(users.Count + " user(s) configured: " + string.Join(", ", users) + ".");
                     lines.Add(Get(options, "sslenabled", "false") == "true"
                         ? "SSL enabled with certificate '" + Get(options, "sslcertsubject", "") + "' (" + Get(options, "sslcerttype", "pfx") + ")."
@@ -115,7 +112,7 @@ static class Program
                     foreach (string line in lines)
                     {
                         byte[] data = Encoding.UTF8.GetBytes(DateTime.Now.ToString("HH:mm:ss") + " " + line);
-                        udp.Send(data, data.Length);
+                        udp.Send(data, data.Length, "127.0.0.1", logPort); // unconnected: no listener is no error
                     }
                     stamp = now;
                 }
@@ -135,6 +132,16 @@ static class Program
         File.WriteAllLines(StateFile, state.Select(p => p.Key + "=" + p.Value));
     }
 
+    /// <summary>
+    /// Running, as the service manager judges it: marked running and its process still there.
+    /// </summary>
+    static bool Running(Dictionary<string, string> state)
+    {
+        int pid;
+        if (state["state"] != "running" || !int.TryParse(Get(state, "pid", ""), out pid)) return false;
+        try { return !Process.GetProcessById(pid).HasExited; } catch (Exception) { return false; }
+    }
+
     static void StopProcess(Dictionary<string, string> state)
     {
         int pid;
@@ -152,7 +159,7 @@ static class Program
         if (command == "install")
         {
             if (state != null) return Fail(1073, "The specified service already exists.");
-            WriteState(new Dictionary<string, string> { { "name", ServiceName }, { "state", "stopped" }, { "start", "demand" }, { "pid", "" } });
+            WriteState(new Dictionary<string, string> { { "state", "stopped" }, { "start", "demand" }, { "pid", "" } });
             return 0;
         }
         if (state == null) return Fail(1060, "The specified service does not exist as an installed service.");
@@ -164,12 +171,12 @@ static class Program
                 return 0;
             case "start":
                 if (state["start"] == "disabled") return Fail(1058, "The service cannot be started because it is disabled.");
-                if (state["state"] == "running") return Fail(1056, "An instance of the service is already running.");
+                if (Running(state)) return Fail(1056, "An instance of the service is already running.");
                 state["pid"] = (File.Exists("/proc/self/exe") ? StartNamed() : Process.Start(new ProcessStartInfo(Exe, "-configfile") { UseShellExecute = false })).Id.ToString();
                 state["state"] = "running";
                 break;
             case "stop":
-                if (state["state"] != "running") return Fail(1062, "The service has not been started.");
+                if (!Running(state)) return Fail(1062, "The service has not been started.");
                 StopProcess(state);
                 break;
             case "auto":

@@ -174,7 +174,7 @@ namespace ConnectorUI.Tests
 
 				Get<NumericUpDown>(ui, "numPort").Value = 2095;
 				Call(ui, "OnToolStripClick_SaveChanges");
-				Assert.True(Pump(() => Status(ui).Contains("listening on port 2095")), Status(ui));
+				Assert.True(Pump(() => Status(ui).Contains("Listening on port 2095")), Status(ui));
 				Assert.NotEqual(pid, Utils.GetQBConnectorProcId("QBConnectorService.exe"));
 
 				var status = Get<RichTextBox>(ui, "rtxtStatus");

@@ -77,6 +77,22 @@ namespace ConnectorUI.Tests
 		}
 
 		[Fact]
+		public void StartAfterRestartInServiceModeRunsTheServiceAgain()
+		{
+			SaveRunAsService();
+			WithWindow(ui =>
+			{
+				Call(ui, "OnToolStripClick_Start");
+				Assert.True(Pump(() => { Idle(); return Get<ToolStripButton>(ui, "stop").Enabled; }));
+				// Restart in service mode ends the service's process, so the service manager sees it stopped.
+				Call(ui, "OnToolStripClick_Restart");
+				Assert.True(Pump(() => State() == MornitorService.STATE_STOPPED));
+				Call(ui, "OnToolStripClick_Start");
+				Assert.Equal(MornitorService.STATE_STARTED, State());
+			});
+		}
+
+		[Fact]
 		public void StateIsReadThroughScAndStartTypeChangesOnlyWhenInstalled()
 		{
 			Assert.Equal(MornitorService.STATE_NOT_INSTALL, State());
@@ -88,7 +104,7 @@ namespace ConnectorUI.Tests
 			var expected = new[] { MornitorService.STATE_STARTING, MornitorService.STATE_STARTED, MornitorService.STATE_STOPPING, MornitorService.STATE_STOPPED, MornitorService.STATE_STOPPED };
 			for (int i = 0; i < expected.Length; i++)
 			{
-				File.WriteAllText(StateFile, "name=QB Connector V6\nstate=" + states[2 * i] + "\nstart=demand\npid=" + states[2 * i + 1] + "\n");
+				File.WriteAllText(StateFile, "state=" + states[2 * i] + "\nstart=demand\npid=" + states[2 * i + 1] + "\n");
 				Assert.Equal(expected[i], State());
 			}
 

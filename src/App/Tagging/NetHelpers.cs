@@ -87,10 +87,10 @@ namespace App.Tagging
 		private static extern bool QOSSetFlow(IntPtr handle, int flowId, int operation, int size, ref int buffer, int flags, IntPtr overlapped);
 
 		/// <summary>
-		/// Removes the socket remove from its flow and adds the socket add to a flow of the traffic
+		/// Removes the socket remove from its flow, then adds the socket add to a flow of the traffic
 		/// type, with parameter as its outgoing DSCP value when set.
 		/// </summary>
-		internal static void m(Socket add, Socket remove, ref IntPtr handle, short trafficType, ref int flowId, int parameter)
+		internal static void m(Socket remove, Socket add, ref IntPtr handle, short trafficType, ref int flowId, int parameter)
 		{
 			if (remove != null && handle != IntPtr.Zero && flowId != 0)
 			{

@@ -7,7 +7,8 @@ namespace nsoftware.InQB
     {
         public static void ShowAbout()
         {
-            MessageBox.Show(String.Format("QB Connector V6{0}Version: {1}.{2}", Environment.NewLine, "6.0", "5050"), "About QB Connector V6", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            string title = Configs.Instance.ServiceName;
+            MessageBox.Show(String.Format("{0}{1}Version: {2}.{3}", title, Environment.NewLine, "6.0", "5050"), "About " + title, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
 }

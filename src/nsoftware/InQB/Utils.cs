@@ -170,7 +170,7 @@ namespace nsoftware.InQB
 
         public static void QBShowUIError(IWin32Window owner, string text)
         {
-            MessageBox.Show(owner, text, "QB Connector V6", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(owner, text, Configs.Instance.ServiceName, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
     }
 }
