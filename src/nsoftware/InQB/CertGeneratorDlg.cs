@@ -129,22 +129,11 @@ namespace nsoftware.InQB
 			SuspendLayout();
 			Label[] labels = { label1, label2, label3 };
 			string[] texts = { "&Subject:", "PFX &File:", "&Password:" };
-			TextBox[] fields = { txtSubject, txtFile, txtPassword };
-			string[] names = { "txtSubject", "txtFile", "txtPassword" };
-			for (int i = 0; i < labels.Length; i++)
-			{
-				labels[i].AutoSize = true;
-				labels[i].Location = new System.Drawing.Point(12, 15 + 26 * i);
-				labels[i].Name = "label" + (i + 1);
-				labels[i].TabIndex = 2 * i;
-				labels[i].Text = texts[i];
-				fields[i].Location = new System.Drawing.Point(90, 12 + 26 * i);
-				fields[i].Name = names[i];
-				fields[i].Size = new System.Drawing.Size(290, 20);
-				fields[i].TabIndex = 2 * i + 1;
-				Controls.Add(labels[i]);
-				Controls.Add(fields[i]);
-			}
+			Control[] fields = { txtSubject, txtFile, txtPassword };
+			Utils.AddRows(this, labels, texts, fields, 90);
+			txtSubject.Name = "txtSubject";
+			txtFile.Name = "txtFile";
+			txtPassword.Name = "txtPassword";
 			txtSubject.Text = "CN=localhost";
 			txtFile.Size = new System.Drawing.Size(209, 20);
 			txtPassword.PasswordChar = '*';

@@ -111,19 +111,7 @@ namespace nsoftware.InQB
 			Label[] labels = { label1, label2, label3, label4, label5, label6 };
 			string[] texts = { "&Name:", "&Password:", "&Company File:", "A&pplication Name:", "Connection &Mode:", "&Auth Mode:" };
 			Control[] fields = { txtName, txtPassword, txtCompanyFile, txtAppName, cbxConnMode, cbxAuthMode };
-			for (int i = 0; i < labels.Length; i++)
-			{
-				labels[i].AutoSize = true;
-				labels[i].Location = new System.Drawing.Point(12, 15 + 26 * i);
-				labels[i].Name = "label" + (i + 1);
-				labels[i].TabIndex = 2 * i;
-				labels[i].Text = texts[i];
-				fields[i].Location = new System.Drawing.Point(120, 12 + 26 * i);
-				fields[i].Size = new System.Drawing.Size(260, 20);
-				fields[i].TabIndex = 2 * i + 1;
-				Controls.Add(labels[i]);
-				Controls.Add(fields[i]);
-			}
+			Utils.AddRows(this, labels, texts, fields, 120);
 			txtName.Name = "txtName";
 			txtPassword.Name = "txtPassword";
 			txtPassword.PasswordChar = '*';

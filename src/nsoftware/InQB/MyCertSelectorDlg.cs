@@ -113,19 +113,7 @@ namespace nsoftware.InQB
 			Label[] labels = { label1, label2, label3 };
 			string[] texts = { "Store &Type:", "&Store:", "&Password:" };
 			Control[] fields = { cbxStoreType, txtStore, txtPassword };
-			for (int i = 0; i < labels.Length; i++)
-			{
-				labels[i].AutoSize = true;
-				labels[i].Location = new System.Drawing.Point(12, 15 + 26 * i);
-				labels[i].Name = "label" + (i + 1);
-				labels[i].TabIndex = 2 * i;
-				labels[i].Text = texts[i];
-				fields[i].Location = new System.Drawing.Point(90, 12 + 26 * i);
-				fields[i].Size = new System.Drawing.Size(290, 20);
-				fields[i].TabIndex = 2 * i + 1;
-				Controls.Add(labels[i]);
-				Controls.Add(fields[i]);
-			}
+			Utils.AddRows(this, labels, texts, fields, 90);
 			cbxStoreType.Name = "cbxStoreType";
 			cbxStoreType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			cbxStoreType.Items.AddRange(new object[] { "User Store", "Machine Store", "PFX File" });

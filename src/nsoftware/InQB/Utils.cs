@@ -172,5 +172,26 @@ namespace nsoftware.InQB
         {
             MessageBox.Show(owner, text, Configs.Instance.ServiceName, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
+
+        /// <summary>
+        /// Lays out a dialog's rows, 26 pixels apart: each label at the left with its text, its
+        /// field from fieldX to the right edge at 380; tab order label, then field.
+        /// </summary>
+        public static void AddRows(Control parent, Label[] labels, string[] texts, Control[] fields, int fieldX)
+        {
+            for (int i = 0; i < labels.Length; i++)
+            {
+                labels[i].AutoSize = true;
+                labels[i].Location = new System.Drawing.Point(12, 15 + 26 * i);
+                labels[i].Name = "label" + (i + 1);
+                labels[i].TabIndex = 2 * i;
+                labels[i].Text = texts[i];
+                fields[i].Location = new System.Drawing.Point(fieldX, 12 + 26 * i);
+                fields[i].Size = new System.Drawing.Size(380 - fieldX, 20);
+                fields[i].TabIndex = 2 * i + 1;
+                parent.Controls.Add(labels[i]);
+                parent.Controls.Add(fields[i]);
+            }
+        }
     }
 }
