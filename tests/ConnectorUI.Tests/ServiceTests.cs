@@ -77,18 +77,18 @@ namespace ConnectorUI.Tests
 		}
 
 		[Fact]
-		public void StartAfterRestartInServiceModeRunsTheServiceAgain()
+		public void RestartInServiceModeRestartsTheService()
 		{
 			SaveRunAsService();
 			WithWindow(ui =>
 			{
 				Call(ui, "OnToolStripClick_Start");
-				Assert.True(Pump(() => { Idle(); return Get<ToolStripButton>(ui, "stop").Enabled; }));
-				// Restart in service mode ends the service's process, so the service manager sees it stopped.
+				Assert.True(Pump(() => { Idle(); return Get<ToolStripButton>(ui, "restart").Enabled; }));
+				int process = Utils.GetQBConnectorProcId("QBConnectorService.exe");
 				Call(ui, "OnToolStripClick_Restart");
-				Assert.True(Pump(() => State() == MornitorService.STATE_STOPPED));
-				Call(ui, "OnToolStripClick_Start");
 				Assert.Equal(MornitorService.STATE_STARTED, State());
+				Assert.True(Pump(() => { Idle(); int now = Utils.GetQBConnectorProcId("QBConnectorService.exe"); return now != -1 && now != process; }));
+				Assert.Contains("Restarting QB Connector Win32 Service. Version: 6.0.5050", Status(ui));
 			});
 		}
 

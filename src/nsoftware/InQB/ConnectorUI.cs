@@ -576,7 +576,7 @@ namespace nsoftware.InQB
 
 			// The in-process server is stopped only when not in service mode. A running Windows
 			// service is left running after the panel exits.
-			if(!(bool)Configs.Instance.GetData("runasservice"))
+			if(!m_RunAsService)
 			{
 				QBConnectorServer.Instance.Stop();
 			}
@@ -658,15 +658,16 @@ namespace nsoftware.InQB
 		}
 		#endregion
 		/// <summary>
-		/// Service mode calls Stop then Start on QBConnectorServer; otherwise its Restart is used.
+		/// Service mode calls Stop then Start on MornitorService; otherwise QBConnectorServer's Restart
+		/// is used.
 		/// </summary>
 		private void restartServer()
 		{
 			Log.Write(String.Format("Restarting QB Connector{0} Version: {1}.{2}", m_RunAsService ? " Win32 Service." : ".", "6.0", "5050"));
 			if (m_RunAsService)
 			{
-				QBConnectorServer.Instance.Stop();
-				QBConnectorServer.Instance.Start();
+				MornitorService.Instance.Stop();
+				MornitorService.Instance.Start();
 			}
 			else QBConnectorServer.Instance.Restart();
 		}
