@@ -687,6 +687,7 @@ namespace App.Tagging
 					throw new ControlException(135, "Operation would block.");
 				}
 
+				bool retryQueued = false;
 				try
 				{
 					canSend = false;
@@ -707,6 +708,7 @@ namespace App.Tagging
 						if (e is SocketException && ((SocketException)e).ErrorCode == 10035)
 						{
 							ThreadPool.QueueUserWorkItem(writeRetryCallback, socket);
+							retryQueued = true;
 							throw new ControlException(135, "Operation would block.");
 						}
 						else
@@ -717,7 +719,7 @@ namespace App.Tagging
 				}
 				finally
 				{
-					canSend = true;
+					canSend = retryQueued == false;
 				}
 			}
 		}
@@ -896,7 +898,7 @@ namespace App.Tagging
 				}
 				else
 				{
-					return GetLocalHostName();
+					return (localHost.Length > 0) ? localHost : GetLocalHostName();
 				}
 			}
 		}
