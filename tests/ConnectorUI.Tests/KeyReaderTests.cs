@@ -78,7 +78,7 @@ namespace ConnectorUI.Tests
 		public void BytesThatAreNotDerAreReportedAsAWrongPassword()
 		{
 			var e = Assert.Throws<ControlException>(() => new RsaEncryptedPrivateKeyReader(Encoding.ASCII.GetBytes("not a key"), "pw"));
-			Assert.Equal(280, e.z());
+			Assert.Equal(280, e.GetCode());
 			Assert.Equal("Error decoding key: password was incorrect.", e.Message);
 			// A DER structure cut short fails while the key parts are read.
 			byte[] cut = Data("rsa-pkcs1.der");

@@ -88,9 +88,9 @@ namespace ConnectorUI.Tests
 			var control = Open(null);
 			try
 			{
-				Assert.Equal(112, Assert.Throws<ControlException>(() => Option(control, "MaxPacketSize=10")).z());
-				Assert.Equal(106, Assert.Throws<ControlException>(() => Option(control, "LocalPort=1")).z());
-				Assert.Equal(104, Assert.Throws<ControlException>(() => control.SetActive(true)).z());
+				Assert.Equal(112, Assert.Throws<ControlException>(() => Option(control, "MaxPacketSize=10")).GetCode());
+				Assert.Equal(106, Assert.Throws<ControlException>(() => Option(control, "LocalPort=1")).GetCode());
+				Assert.Equal(104, Assert.Throws<ControlException>(() => control.SetActive(true)).GetCode());
 			}
 			finally
 			{
@@ -101,7 +101,7 @@ namespace ConnectorUI.Tests
 			var connected = new UdpBridgeControl(null, null);
 			Option(connected, "UseConnection=true");
 			connected.SetRemoteHost("127.0.0.1");
-			Assert.Equal(116, Assert.Throws<ControlException>(() => connected.SetActive(true)).z());
+			Assert.Equal(116, Assert.Throws<ControlException>(() => connected.SetActive(true)).GetCode());
 			Assert.False(connected.IsActive());
 		}
 

@@ -11,12 +11,12 @@ namespace App.Tagging
 		/// <summary>
 		/// Lock and monitor of the control.
 		/// </summary>
-		internal readonly object re = new object();
+		internal readonly object syncRoot = new object();
 
 		/// <summary>
 		/// Error left by an asynchronous callback, thrown by the next wait.
 		/// </summary>
-		internal ControlException qy = null;
+		internal ControlException pendingError = null;
 
 		protected object owner;
 
@@ -49,12 +49,12 @@ namespace App.Tagging
 		{
 		}
 
-		internal void h(bool value)
+		internal void SetAbsoluteTimeout(bool value)
 		{
 			this.absoluteTimeout = value;
 		}
 
-		internal bool wu()
+		internal bool GetAbsoluteTimeout()
 		{
 			return this.absoluteTimeout;
 		}
@@ -62,26 +62,26 @@ namespace App.Tagging
 		/// <summary>
 		/// Called before a wait: clears a pending error.
 		/// </summary>
-		internal void ws()
+		internal void ClearPendingError()
 		{
-			this.qy = null;
+			this.pendingError = null;
 		}
 
 		/// <summary>
 		/// Waits up to ms on the lock, then throws the error that a callback left.
 		/// </summary>
-		internal void wm(int ms)
+		internal void WaitForSignal(int ms)
 		{
-			lock (this.re)
+			lock (this.syncRoot)
 			{
-				if (this.qy == null)
+				if (this.pendingError == null)
 				{
-					Monitor.Wait(this.re, ms);
+					Monitor.Wait(this.syncRoot, ms);
 				}
-				ControlException error = this.qy;
+				ControlException error = this.pendingError;
 				if (error != null)
 				{
-					this.qy = null;
+					this.pendingError = null;
 					throw error;
 				}
 			}
@@ -90,7 +90,7 @@ namespace App.Tagging
 		/// <summary>
 		/// Notes n bytes sent or received.
 		/// </summary>
-		internal void z(int n)
+		internal void CountBytes(int n)
 		{
 			this.bytesTransferred += n;
 		}

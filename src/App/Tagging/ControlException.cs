@@ -18,11 +18,11 @@ namespace App.Tagging
 		/// <summary>
 		/// Wraps any exception; the code comes from a ControlException or SocketException, else 0.
 		/// </summary>
-		public ControlException(Exception e) : base(ControlException.v(e), e)
+		public ControlException(Exception e) : base(e.Message, e)
 		{
 			if (e is ControlException)
 			{
-				this.code = ((ControlException)e).z();
+				this.code = ((ControlException)e).GetCode();
 			}
 			else if (e is SocketException)
 			{
@@ -30,19 +30,9 @@ namespace App.Tagging
 			}
 		}
 
-		internal static string v(Exception e)
-		{
-			return e.Message;
-		}
-
-		internal int z()
+		internal int GetCode()
 		{
 			return this.code;
-		}
-
-		internal string wm()
-		{
-			return this.Message;
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace App.Tagging
 		//	notification functions ////////////
 		public override void OnDataReceived(byte[] data, string address, int port)
 		{
-			if (this.sink != null && qy == null)
+			if (this.sink != null && pendingError == null)
 			{
 				this.sink.m(data, address, port);
 			}
@@ -68,7 +68,7 @@ namespace App.Tagging
 		}
 		public override void OnWriteReady()
 		{
-			if (sink != null && qy == null)
+			if (sink != null && pendingError == null)
 			{
 				sink.m();
 			}

@@ -104,12 +104,12 @@ namespace App.Tagging
 			{
 				if (!option.wj())
 				{
-					h(option.wl());
+					SetAbsoluteTimeout(option.wl());
 					return CommonStrings.ql;
 				}
 				else
 				{
-					return CommonStrings.ql + wu();
+					return CommonStrings.ql + GetAbsoluteTimeout();
 				}
 			}
 			else if (option.X("TimeToLive"))
@@ -265,7 +265,7 @@ namespace App.Tagging
 		}
 		internal void AttachSocket(object handle)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -304,7 +304,7 @@ namespace App.Tagging
 				}
 				catch (Exception e)
 				{
-					string message = "Cold not set TimetoLive: " + ControlException.v(e);
+					string message = "Cold not set TimetoLive: " + e.Message;
 					throw new ControlException(700, message);
 				}
 			}
@@ -334,14 +334,14 @@ namespace App.Tagging
 				}
 				catch (Exception e)
 				{
-					string message = "Could not set QOSFlags: " + ControlException.v(e);
+					string message = "Could not set QOSFlags: " + e.Message;
 					throw new ControlException(700, message);
 				}
 			}
 		}
 		internal override void ResetConnection()
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				base.ResetConnection();
 				CloseSocket();
@@ -349,7 +349,7 @@ namespace App.Tagging
 		}
 		internal void SetActive(bool value)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (value)
 				{
@@ -374,7 +374,7 @@ namespace App.Tagging
 		}
 		internal virtual bool IsActive()
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				return active;
 			}
@@ -642,7 +642,7 @@ namespace App.Tagging
 		}
 		internal void SetUseConnection(bool value)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -660,7 +660,7 @@ namespace App.Tagging
 		}
 		internal void SetMaxPacketSize(int size)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -680,7 +680,7 @@ namespace App.Tagging
 		{
 			if (data == null || count == 0)
 				return;
-			lock (re)
+			lock (syncRoot)
 			{
 				if (canSend == false)
 				{
@@ -701,7 +701,7 @@ namespace App.Tagging
 					try
 					{
 						socket.SendTo(data, offset, count, SocketFlags.None, remoteEndPoint);
-						z(count);
+						CountBytes(count);
 					}
 					catch (Exception e)
 					{
@@ -733,13 +733,13 @@ namespace App.Tagging
 				try
 				{
 					canSend = socket.Poll(10000, SelectMode.SelectWrite);
-					wm(1);
+					WaitForSignal(1);
 				}
 				catch (Exception)
 				{
 				}
 			}
-			lock (re)
+			lock (syncRoot)
 			{
 				if ((Socket)state != socket)
 					return;
@@ -773,7 +773,7 @@ namespace App.Tagging
 		}
 		internal void SetInBufferSize(int size)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -786,7 +786,7 @@ namespace App.Tagging
 					}
 					catch (Exception e)
 					{
-						string message = "Could not set InBufferSize: " + ControlException.v(e);
+						string message = "Could not set InBufferSize: " + e.Message;
 						throw new ControlException(700, message);
 					}
 				}
@@ -800,7 +800,7 @@ namespace App.Tagging
 		}
 		internal void SetOutBufferSize(int size)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -813,7 +813,7 @@ namespace App.Tagging
 					}
 					catch (Exception e)
 					{
-						string message = "Could not set OutBufferSize: " + ControlException.v(e);
+						string message = "Could not set OutBufferSize: " + e.Message;
 						throw new ControlException(700, message);
 					}
 				}
@@ -827,7 +827,7 @@ namespace App.Tagging
 		}
 		internal void SetLocalHost(string host)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -849,18 +849,18 @@ namespace App.Tagging
 						return;
 					}
 
-					ws();
+					ClearPendingError();
 					Dns.BeginGetHostEntry(localHost, hostResolvedCallback, resolveRequestId);
 					while (localAddress == null)
 					{
-						wm(100);
+						WaitForSignal(100);
 					}
 				}
 			}
 		}
 		internal void OnHostResolved(IAsyncResult result)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (resolveRequestId.Equals(result.AsyncState) == false)
 				{
@@ -883,14 +883,14 @@ namespace App.Tagging
 				}
 				catch (Exception ex)
 				{
-					qy = new ControlException(ex);
+					pendingError = new ControlException(ex);
 				}
-				CompletionNotifier.X(re);
+				CompletionNotifier.X(syncRoot);
 			}
 		}
 		internal string GetLocalHost()
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -904,7 +904,7 @@ namespace App.Tagging
 		}
 		internal void SetLocalPort(int port)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -919,7 +919,7 @@ namespace App.Tagging
 		}
 		internal int GetLocalPort()
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active)
 				{
@@ -933,7 +933,7 @@ namespace App.Tagging
 		}
 		public virtual void SetRemoteHost(string host)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active && useConnection)
 				{
@@ -972,18 +972,18 @@ namespace App.Tagging
 						return;
 					}
 
-					qy = null;
+					pendingError = null;
 					Dns.BeginGetHostEntry(remoteHost, remoteResolvedCallback, resolveRequestId);
-					while (remoteAddress == null && qy == null)
+					while (remoteAddress == null && pendingError == null)
 					{
-						wm(100);
+						WaitForSignal(100);
 					}
 				}
 			}
 		}
 		internal void OnRemoteResolved(IAsyncResult result)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (resolveRequestId.Equals(result.AsyncState) == false)
 				{
@@ -1009,14 +1009,14 @@ namespace App.Tagging
 				}
 				catch (Exception ex)
 				{
-					qy = new ControlException(ex);
+					pendingError = new ControlException(ex);
 				}
-				CompletionNotifier.X(re);
+				CompletionNotifier.X(syncRoot);
 			}
 		}
 		internal void SetRemotePort(int port)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (active && useConnection)
 				{
@@ -1054,14 +1054,14 @@ namespace App.Tagging
 				catch (Exception e)
 				{
 					var error = new ControlException(e);
-					OnError(error.z(), error.wm());
+					OnError(error.GetCode(), error.Message);
 				}
 			} while (socket != null && !ok);
 		}
 
 		private void OnReceiveCompleted(IAsyncResult result)
 		{
-			lock (re)
+			lock (syncRoot)
 			{
 				if (result.AsyncState != socket)
 				{
@@ -1084,7 +1084,7 @@ namespace App.Tagging
 
 					while (!receiveEnabled)
 					{
-						CompletionNotifier.c(re, 100);
+						CompletionNotifier.c(syncRoot, 100);
 						if (result.AsyncState != socket)
 						{
 							return;
@@ -1093,7 +1093,7 @@ namespace App.Tagging
 
 					byte[] buf = new byte[len];
 					Array.Copy(receiveBuffer, 0, buf, 0, len);
-					z(len);
+					CountBytes(len);
 					IPEndPoint sender = (IPEndPoint)receiveEndPoint;
 					string addr = sender.Address.ToString();
 					int port = sender.Port;
