@@ -7,7 +7,7 @@ namespace App.Tagging
 		/// <summary>
 		/// Copy of count bytes of src from offset.
 		/// </summary>
-		internal static byte[] p(byte[] src, int offset, int count)
+		internal static byte[] CopyRange(byte[] src, int offset, int count)
 		{
 			byte[] result = new byte[count];
 			Array.Copy(src, offset, result, 0, count);
@@ -17,7 +17,7 @@ namespace App.Tagging
 		/// <summary>
 		/// Equal, ignoring case.
 		/// </summary>
-		internal static bool Y(string a, string b)
+		internal static bool EqualsIgnoreCase(string a, string b)
 		{
 			return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 		}

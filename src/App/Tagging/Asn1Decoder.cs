@@ -83,7 +83,7 @@ namespace App.Tagging
 		{
 			int length;
 			this.tag = ReadHeader(out length);
-			byte[] content = ArrayHelper.p(this.data, this.position, length);
+			byte[] content = ArrayHelper.CopyRange(this.data, this.position, length);
 			this.position += length;
 			return content;
 		}

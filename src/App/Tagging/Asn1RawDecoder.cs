@@ -38,7 +38,7 @@ namespace App.Tagging
 			{
 				throw new FormatException("Key data is truncated.");
 			}
-			byte[] result = ArrayHelper.p(this.data, this.position, count);
+			byte[] result = ArrayHelper.CopyRange(this.data, this.position, count);
 			this.position += count;
 			return result;
 		}

@@ -41,7 +41,7 @@ namespace App.Tagging
 				// value.
 				if ((wa.ww() & 3) == 3)
 				{
-					wa = new Asn1Decoder(ArrayHelper.p(l1, 1, (int)l1.Length - 1));
+					wa = new Asn1Decoder(ArrayHelper.CopyRange(l1, 1, (int)l1.Length - 1));
 					l1 = wa.wj();
 				}
 				if ((wa.ww() & 2) != 2)

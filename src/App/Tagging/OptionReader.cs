@@ -18,27 +18,27 @@ namespace App.Tagging
 			this.value = index < 0 ? null : setting.Substring(index + 1).Trim();
 		}
 
-		internal bool X(string name)
+		internal bool NameIs(string name)
 		{
-			return ArrayHelper.Y(this.Name, name);
+			return ArrayHelper.EqualsIgnoreCase(this.Name, name);
 		}
 
-		internal bool wj()
+		internal bool IsQuery()
 		{
 			return this.value == null;
 		}
 
-		internal int wa()
+		internal int GetInt()
 		{
 			return int.Parse(this.value);
 		}
 
-		internal bool wl()
+		internal bool GetBool()
 		{
-			return this.value == "1" || ArrayHelper.Y(this.value, "true");
+			return this.value == "1" || ArrayHelper.EqualsIgnoreCase(this.value, "true");
 		}
 
-		internal string ws()
+		internal string GetValue()
 		{
 			return this.value;
 		}

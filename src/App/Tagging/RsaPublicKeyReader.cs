@@ -30,7 +30,7 @@ namespace App.Tagging
 			// decoded as a new structure holding the key.
 			if ((wa.ww() & 3) == 3)
 			{
-				wa = new Asn1Decoder(ArrayHelper.p(l1, 1, (int)l1.Length - 1));
+				wa = new Asn1Decoder(ArrayHelper.CopyRange(l1, 1, (int)l1.Length - 1));
 				wa.wc();
 				l1 = wa.wj();
 			}

@@ -34,11 +34,11 @@ namespace App.Tagging
 
 		internal protected override string ProcessOption(OptionReader option)
 		{
-			if (option.X("UseConnection"))
+			if (option.NameIs("UseConnection"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetUseConnection(option.wl());
+					SetUseConnection(option.GetBool());
 					return CommonStrings.ql;
 				}
 				else

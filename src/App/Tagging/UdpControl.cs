@@ -64,11 +64,11 @@ namespace App.Tagging
 		private bool capturePacketInfo = false;
 		internal protected override string ProcessOption(OptionReader option)
 		{
-			if (option.X("MaxPacketSize"))
+			if (option.NameIs("MaxPacketSize"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetMaxPacketSize(option.wa());
+					SetMaxPacketSize(option.GetInt());
 					return CommonStrings.ql;
 				}
 				else
@@ -76,11 +76,11 @@ namespace App.Tagging
 					return CommonStrings.ql + GetMaxPacketSize();
 				}
 			}
-			else if (option.X("InBufferSize"))
+			else if (option.NameIs("InBufferSize"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetInBufferSize(option.wa());
+					SetInBufferSize(option.GetInt());
 					return CommonStrings.ql;
 				}
 				else
@@ -88,11 +88,11 @@ namespace App.Tagging
 					return CommonStrings.ql + GetInBufferSize();
 				}
 			}
-			else if (option.X("OutBufferSize"))
+			else if (option.NameIs("OutBufferSize"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetOutBufferSize(option.wa());
+					SetOutBufferSize(option.GetInt());
 					return CommonStrings.ql;
 				}
 				else
@@ -100,11 +100,11 @@ namespace App.Tagging
 					return CommonStrings.ql + GetOutBufferSize();
 				}
 			}
-			else if (option.X("AbsoluteTimeout"))
+			else if (option.NameIs("AbsoluteTimeout"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetAbsoluteTimeout(option.wl());
+					SetAbsoluteTimeout(option.GetBool());
 					return CommonStrings.ql;
 				}
 				else
@@ -112,22 +112,22 @@ namespace App.Tagging
 					return CommonStrings.ql + GetAbsoluteTimeout();
 				}
 			}
-			else if (option.X("TimeToLive"))
+			else if (option.NameIs("TimeToLive"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return CommonStrings.ql + GetTimeToLive();
 				}
 				else
 				{
-					SetTimeToLive(option.wa());
+					SetTimeToLive(option.GetInt());
 				}
 			}
-			else if (option.X("QOSFlags"))
+			else if (option.NameIs("QOSFlags"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetQosFlags(option.wa());
+					SetQosFlags(option.GetInt());
 					return CommonStrings.ql;
 				}
 				else
@@ -135,11 +135,11 @@ namespace App.Tagging
 					return CommonStrings.ql + GetQosFlags();
 				}
 			}
-			else if (option.X("ShareLocalPort"))
+			else if (option.NameIs("ShareLocalPort"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					SetShareLocalPort(option.wl());
+					SetShareLocalPort(option.GetBool());
 					return CommonStrings.ql;
 				}
 				else
@@ -147,11 +147,11 @@ namespace App.Tagging
 					return CommonStrings.ql + GetShareLocalPort();
 				}
 			}
-			else if (option.X("SocketHandle"))
+			else if (option.NameIs("SocketHandle"))
 			{
-				if (!option.wj())
+				if (!option.IsQuery())
 				{
-					AttachSocket(option.ws());
+					AttachSocket(option.GetValue());
 					return CommonStrings.ql;
 				}
 				else
@@ -159,101 +159,101 @@ namespace App.Tagging
 					return CommonStrings.ql + GetSocket();
 				}
 			}
-			else if (option.X("UseIPv6"))
+			else if (option.NameIs("UseIPv6"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return CommonStrings.ql + useIPv6.ToString();
 				}
 				else
 				{
-					useIPv6 = option.wl();
+					useIPv6 = option.GetBool();
 				}
 			}
-			else if (option.X("QOSTrafficType"))
+			else if (option.NameIs("QOSTrafficType"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return "" + qosTrafficType;
 				}
 				else
 				{
-					if (ArrayHelper.Y(option.ws(), "BestEffort"))
+					if (ArrayHelper.EqualsIgnoreCase(option.GetValue(), "BestEffort"))
 						qosTrafficType = 0;
-					else if (ArrayHelper.Y(option.ws(), "Background"))
+					else if (ArrayHelper.EqualsIgnoreCase(option.GetValue(), "Background"))
 						qosTrafficType = 1;
-					else if (ArrayHelper.Y(option.ws(), "ExcellentEffort"))
+					else if (ArrayHelper.EqualsIgnoreCase(option.GetValue(), "ExcellentEffort"))
 						qosTrafficType = 2;
-					else if (ArrayHelper.Y(option.ws(), "AudioVideo"))
+					else if (ArrayHelper.EqualsIgnoreCase(option.GetValue(), "AudioVideo"))
 						qosTrafficType = 3;
-					else if (ArrayHelper.Y(option.ws(), "Voice"))
+					else if (ArrayHelper.EqualsIgnoreCase(option.GetValue(), "Voice"))
 						qosTrafficType = 4;
-					else if (ArrayHelper.Y(option.ws(), "Control"))
+					else if (ArrayHelper.EqualsIgnoreCase(option.GetValue(), "Control"))
 						qosTrafficType = 5;
 					else
-						qosTrafficType = (short)option.wa();
+						qosTrafficType = (short)option.GetInt();
 				}
 			}
-			else if (option.X("CaptureIPPacketInfo"))
+			else if (option.NameIs("CaptureIPPacketInfo"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return ((capturePacketInfo == true) ? "True" : "False");
 				}
 				else
 				{
-					capturePacketInfo = option.wl();
+					capturePacketInfo = option.GetBool();
 				}
 			}
-			else if (option.X("DestinationAddress"))
+			else if (option.NameIs("DestinationAddress"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return (destinationAddress == null) ? "" : destinationAddress.ToString();
 				}
 			}
-			else if (option.X(""))
+			else if (option.NameIs(""))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return CommonStrings.ql + qosParameter;
 				}
 				else
 				{
-					qosParameter = option.wa();
+					qosParameter = option.GetInt();
 				}
 			}
-			else if (option.X("LocalHost"))
+			else if (option.NameIs("LocalHost"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return GetLocalHost();
 				}
 				else
 				{
-					SetLocalHost(option.ws());
+					SetLocalHost(option.GetValue());
 				}
 			}
-			else if (option.X("LocalPort"))
+			else if (option.NameIs("LocalPort"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return CommonStrings.ql + GetLocalPort();
 				}
 				else
 				{
-					SetLocalPort(option.wa());
+					SetLocalPort(option.GetInt());
 				}
 			}
-			else if (option.X("AddressFamily"))
+			else if (option.NameIs("AddressFamily"))
 			{
-				if (option.wj())
+				if (option.IsQuery())
 				{
 					return CommonStrings.ql + (int)addressFamily;
 				}
 				else
 				{
-					addressFamily = (AddressFamily)option.wa();
+					addressFamily = (AddressFamily)option.GetInt();
 				}
 			}
 			else
