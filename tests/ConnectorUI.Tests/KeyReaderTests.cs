@@ -121,7 +121,7 @@ namespace ConnectorUI.Tests
 		{
 			RSAParameters p = Rsa(new RsaEncryptedPrivateKeyReader(Data("rsa-pkcs1.der"), null), true);
 			var decoder = new Asn1RawDecoder(SshBlob(Encoding.ASCII.GetBytes("ssh-rsa"), p.Exponent, p.Modulus));
-			Assert.Equal("ssh-rsa", Encoding.ASCII.GetString(decoder.wu()));
+			Assert.Equal("ssh-rsa", Encoding.ASCII.GetString(decoder.ReadString()));
 			var pub = new RsaRawPublicKeyReader(decoder, null);
 			Assert.Null(pub.GetKey());
 			Assert.Equal(p.Modulus, Rsa(pub, false).Modulus);
@@ -157,7 +157,7 @@ namespace ConnectorUI.Tests
 			var priv = new DsaRawPrivateKeyReader(RawBlob(2, p.P, p.G, p.Q, p.Y, p.X), null);
 			Assert.Equal(p.X, Dsa(priv, true).X);
 			var decoder = new Asn1RawDecoder(SshBlob(Encoding.ASCII.GetBytes("ssh-dss"), p.P, p.Q, p.G, p.Y));
-			decoder.wu();
+			decoder.ReadString();
 			var pub = new DsaRawPublicKeyReader(decoder, null);
 			AssertSignsAndVerifies(priv, pub);
 			Assert.Throws<ControlException>(() => new DsaRawPrivateKeyReader(RawBlob(2, p.P), null));

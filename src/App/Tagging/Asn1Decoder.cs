@@ -3,7 +3,7 @@ using System;
 namespace App.Tagging
 {
 	/// <summary>
-	/// DER reader over one buffer; wj() reads the next element and ww() gives its tag.
+	/// DER reader over one buffer; ReadElement() reads the next element and GetTag() gives its tag.
 	/// </summary>
 	internal sealed class Asn1Decoder
 	{
@@ -61,7 +61,7 @@ namespace App.Tagging
 		/// <summary>
 		/// Reads a SEQUENCE header and steps into its contents.
 		/// </summary>
-		internal void wc()
+		internal void ReadSequence()
 		{
 			int length;
 			if (ReadHeader(out length) != 0x30)
@@ -74,12 +74,12 @@ namespace App.Tagging
 		/// <summary>
 		/// Reads and skips one element.
 		/// </summary>
-		internal void wo()
+		internal void SkipElement()
 		{
-			wj();
+			ReadElement();
 		}
 
-		internal byte[] wj()
+		internal byte[] ReadElement()
 		{
 			int length;
 			this.tag = ReadHeader(out length);
@@ -88,7 +88,7 @@ namespace App.Tagging
 			return content;
 		}
 
-		internal int ww()
+		internal int GetTag()
 		{
 			return this.tag;
 		}
@@ -96,9 +96,9 @@ namespace App.Tagging
 		/// <summary>
 		/// Reads the OBJECT IDENTIFIER of an AlgorithmIdentifier.
 		/// </summary>
-		internal byte[] wr()
+		internal byte[] ReadOid()
 		{
-			byte[] oid = wj();
+			byte[] oid = ReadElement();
 			if (this.tag != 0x06)
 			{
 				throw new FormatException("ASN.1 OBJECT IDENTIFIER expected.");
@@ -109,15 +109,15 @@ namespace App.Tagging
 		/// <summary>
 		/// Skips the parameters of an AlgorithmIdentifier, when present.
 		/// </summary>
-		internal void wY()
+		internal void SkipParameters()
 		{
-			if (wp())
+			if (HasMore())
 			{
-				wj();
+				ReadElement();
 			}
 		}
 
-		internal bool wp()
+		internal bool HasMore()
 		{
 			return this.position < this.end;
 		}

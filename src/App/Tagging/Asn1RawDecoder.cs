@@ -21,7 +21,7 @@ namespace App.Tagging
 		/// <summary>
 		/// Reads a uint32 header word.
 		/// </summary>
-		internal int wo()
+		internal int ReadUInt32()
 		{
 			if (this.position + 4 > this.data.Length)
 			{
@@ -46,18 +46,18 @@ namespace App.Tagging
 		/// <summary>
 		/// Reads an integer stored as a uint32 bit count, then (bits + 7) / 8 bytes.
 		/// </summary>
-		internal byte[] wj()
+		internal byte[] ReadInteger()
 		{
-			int bits = wo();
+			int bits = ReadUInt32();
 			return Read((int)(((uint)bits + 7) / 8));
 		}
 
 		/// <summary>
 		/// Reads an SSH string: a uint32 byte length, then the bytes.
 		/// </summary>
-		internal byte[] wu()
+		internal byte[] ReadString()
 		{
-			return Read(wo());
+			return Read(ReadUInt32());
 		}
 	}
 }

@@ -18,12 +18,12 @@ namespace App.Tagging
 			this.password = password;
 		}
 
-		internal static AsymmetricProvider l(string algorithm)
+		internal static AsymmetricProvider Create(string algorithm)
 		{
 			return new AsymmetricProvider(algorithm, null);
 		}
 
-		internal static AsymmetricProvider w(string algorithm, string password)
+		internal static AsymmetricProvider Create(string algorithm, string password)
 		{
 			return new AsymmetricProvider(algorithm, password);
 		}
@@ -52,7 +52,7 @@ namespace App.Tagging
 			return parameters;
 		}
 
-		internal KeyParameters s(RsaPublicParameters key)
+		internal KeyParameters CreatePublicKey(RsaPublicParameters key)
 		{
 			RSAParameters parameters = new RSAParameters();
 			parameters.Modulus = key.Modulus.ToBytes(0);
@@ -60,12 +60,12 @@ namespace App.Tagging
 			return new KeyParameters(Import(parameters));
 		}
 
-		internal KeyParameters s(DsaPublicParameters key)
+		internal KeyParameters CreatePublicKey(DsaPublicParameters key)
 		{
 			return new KeyParameters(Import(Domain(key.P, key.Q, key.G, key.Y)));
 		}
 
-		internal KeyMaterial Y(RsaPrivateParameters key)
+		internal KeyMaterial CreatePrivateKey(RsaPrivateParameters key)
 		{
 			RSAParameters parameters = new RSAParameters();
 			parameters.Modulus = key.Modulus.ToBytes(0);
@@ -80,7 +80,7 @@ namespace App.Tagging
 			return new KeyMaterial(Import(parameters));
 		}
 
-		internal KeyMaterial Y(RsaPrivateExponentParameters key)
+		internal KeyMaterial CreatePrivateKey(RsaPrivateExponentParameters key)
 		{
 			RSAParameters parameters = new RSAParameters();
 			parameters.Modulus = key.Modulus.ToBytes(0);
@@ -88,9 +88,9 @@ namespace App.Tagging
 			return new KeyMaterial(Import(parameters));
 		}
 
-		internal KeyMaterial Y(DsaPrivateParameters key)
+		internal KeyMaterial CreatePrivateKey(DsaPrivateParameters key)
 		{
-			DSAParameters parameters = Domain(key.P, key.Q, key.G, key.G.r(key.X, key.P));
+			DSAParameters parameters = Domain(key.P, key.Q, key.G, key.G.ModPow(key.X, key.P));
 			parameters.X = key.X.ToBytes(parameters.Q.Length);
 			return new KeyMaterial(Import(parameters));
 		}

@@ -8,7 +8,7 @@ namespace App.Tagging
 	/// </summary>
 	internal sealed class BigNumber
 	{
-		internal static readonly BigNumber hl = new BigNumber(BigInteger.One);
+		internal static readonly BigNumber One = new BigNumber(BigInteger.One);
 
 		private readonly BigInteger value;
 
@@ -33,17 +33,17 @@ namespace App.Tagging
 		/// <summary>
 		/// this^e mod m.
 		/// </summary>
-		internal BigNumber r(BigNumber e, BigNumber m)
+		internal BigNumber ModPow(BigNumber e, BigNumber m)
 		{
 			return new BigNumber(BigInteger.ModPow(this.value, e.value, m.value));
 		}
 
-		internal BigNumber K(BigNumber m)
+		internal BigNumber Mod(BigNumber m)
 		{
 			return new BigNumber(BigInteger.Remainder(this.value, m.value));
 		}
 
-		internal BigNumber a(BigNumber x)
+		internal BigNumber Subtract(BigNumber x)
 		{
 			return new BigNumber(this.value - x.value);
 		}
@@ -51,7 +51,7 @@ namespace App.Tagging
 		/// <summary>
 		/// Inverse of this mod m, by the extended Euclidean algorithm.
 		/// </summary>
-		internal BigNumber b(BigNumber m)
+		internal BigNumber ModInverse(BigNumber m)
 		{
 			BigInteger r0 = m.value, r1 = BigInteger.Remainder(this.value, m.value);
 			BigInteger t0 = BigInteger.Zero, t1 = BigInteger.One;

@@ -39,18 +39,18 @@ namespace App.Tagging
 			{
 				// A missing public value is computed from the generator, private value and prime,
 				// so a private key always also yields public parameters.
-				this.PublicValue = this.Generator.r(this.PrivateValue, this.Prime);
+				this.PublicValue = this.Generator.ModPow(this.PrivateValue, this.Prime);
 			}
 			try
 			{
-				AsymmetricProvider wpVar = KeyParserBase.CreateProvider("DSA", password);
+				AsymmetricProvider provider = KeyParserBase.CreateProvider("DSA", password);
 				if (this.PublicValue != null)
 				{
-					this.KeyParameters = wpVar.s(new DsaPublicParameters(this.PublicValue, this.Prime, this.SubgroupOrder, this.Generator));
+					this.KeyParameters = provider.CreatePublicKey(new DsaPublicParameters(this.PublicValue, this.Prime, this.SubgroupOrder, this.Generator));
 				}
 				if (this.PrivateValue != null)
 				{
-					base.Key = wpVar.Y(new DsaPrivateParameters(this.PrivateValue, this.Prime, this.SubgroupOrder, this.Generator));
+					base.Key = provider.CreatePrivateKey(new DsaPrivateParameters(this.PrivateValue, this.Prime, this.SubgroupOrder, this.Generator));
 				}
 			}
 			catch (Exception)

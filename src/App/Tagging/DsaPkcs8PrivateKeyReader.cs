@@ -10,46 +10,46 @@ namespace App.Tagging
 			{
 				// Same structure as the encrypted reader, but the key part holds only the public
 				// value.
-				Asn1Decoder wa = new Asn1Decoder(keyDer);
-				Asn1Decoder wa2 = wa;
-				byte[] l1 = null;
+				Asn1Decoder decoder = new Asn1Decoder(keyDer);
+				Asn1Decoder domain = decoder;
+				byte[] element = null;
 				try
 				{
-					wa.wc();
-					l1 = wa.wj();
+					decoder.ReadSequence();
+					element = decoder.ReadElement();
 				}
 				catch (Exception)
 				{
 					throw new ControlException(280, "Error decoding key: password was incorrect.");
 				}
-				if ((wa.ww() & 16) == 16)
+				if ((decoder.GetTag() & 16) == 16)
 				{
-					Asn1Decoder pro = new Asn1Decoder(l1);
-					pro.wr();
-					wa2 = new Asn1Decoder(pro.wj());
-					l1 = wa2.wj();
+					Asn1Decoder algorithm = new Asn1Decoder(element);
+					algorithm.ReadOid();
+					domain = new Asn1Decoder(algorithm.ReadElement());
+					element = domain.ReadElement();
 				}
-				if ((wa2.ww() & 2) != 2)
+				if ((domain.GetTag() & 2) != 2)
 				{
 					throw new ControlException(280, "Unknown ASN.1 format for DSA key.");
 				}
-				Prime = new BigNumber(1, l1);
-				SubgroupOrder = new BigNumber(1, wa2.wj());
-				Generator = new BigNumber(1, wa2.wj());
-				l1 = wa.wj();
+				Prime = new BigNumber(1, element);
+				SubgroupOrder = new BigNumber(1, domain.ReadElement());
+				Generator = new BigNumber(1, domain.ReadElement());
+				element = decoder.ReadElement();
 				// With both low bits set, the leading byte is dropped before decoding the inner
 				// value.
-				if ((wa.ww() & 3) == 3)
+				if ((decoder.GetTag() & 3) == 3)
 				{
-					wa = new Asn1Decoder(ArrayHelper.CopyRange(l1, 1, (int)l1.Length - 1));
-					l1 = wa.wj();
+					decoder = new Asn1Decoder(ArrayHelper.CopyRange(element, 1, element.Length - 1));
+					element = decoder.ReadElement();
 				}
-				if ((wa.ww() & 2) != 2)
+				if ((decoder.GetTag() & 2) != 2)
 				{
 					throw new ControlException(280, "Unknown ASN.1 format for DSA key.");
 				}
 				// No private value is read, so CreateKey yields public parameters only.
-				PublicValue = new BigNumber(1, l1);
+				PublicValue = new BigNumber(1, element);
 			}
 			catch (Exception)
 			{

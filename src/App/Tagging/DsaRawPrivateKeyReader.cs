@@ -6,18 +6,18 @@ namespace App.Tagging
 	{
 		public DsaRawPrivateKeyReader(byte[] binkey, string password)
 		{
-			Asn1RawDecoder wa = new Asn1RawDecoder(binkey);
+			Asn1RawDecoder decoder = new Asn1RawDecoder(binkey);
 			try
 			{
 				// Two header reads precede the values; note the generator comes before the
 				// subgroup order in this layout.
-				wa.wo();
-				wa.wo();
-				Prime = new BigNumber(1, wa.wj());
-				Generator = new BigNumber(1, wa.wj());
-				SubgroupOrder = new BigNumber(1, wa.wj());
-				PublicValue = new BigNumber(1, wa.wj());
-				PrivateValue = new BigNumber(1, wa.wj());
+				decoder.ReadUInt32();
+				decoder.ReadUInt32();
+				Prime = new BigNumber(1, decoder.ReadInteger());
+				Generator = new BigNumber(1, decoder.ReadInteger());
+				SubgroupOrder = new BigNumber(1, decoder.ReadInteger());
+				PublicValue = new BigNumber(1, decoder.ReadInteger());
+				PrivateValue = new BigNumber(1, decoder.ReadInteger());
 			}
 			catch (Exception)
 			{

@@ -17,13 +17,13 @@ namespace App.Tagging
 		/// <summary>
 		/// An empty password is treated like null, selecting the provider without a password.
 		/// </summary>
-		protected internal static AsymmetricProvider CreateProvider(string str, string password)
+		protected internal static AsymmetricProvider CreateProvider(string algorithm, string password)
 		{
 			if (password == null || password.Length <= 0)
 			{
-				return AsymmetricProvider.l(str);
+				return AsymmetricProvider.Create(algorithm);
 			}
-			return AsymmetricProvider.w(str, password);
+			return AsymmetricProvider.Create(algorithm, password);
 		}
 
 		public KeyMaterial GetKey()

@@ -37,7 +37,7 @@ namespace App.Tagging
 			this.KeyType = 1;
 		}
 
-		protected internal void CreateKey(string p)
+		protected internal void CreateKey(string password)
 		{
 			if (this.Modulus == null)
 			{
@@ -51,10 +51,10 @@ namespace App.Tagging
 			}
 			try
 			{
-				AsymmetricProvider nq = KeyParserBase.CreateProvider("RSA", p);
+				AsymmetricProvider provider = KeyParserBase.CreateProvider("RSA", password);
 				if (this.PublicExponent != null)
 				{
-					this.KeyParameters = nq.s(new RsaPublicParameters(this.Modulus, this.PublicExponent));
+					this.KeyParameters = provider.CreatePublicKey(new RsaPublicParameters(this.Modulus, this.PublicExponent));
 				}
 				if (this.PrivateExponent != null)
 				{
@@ -64,24 +64,24 @@ namespace App.Tagging
 					{
 						if (this.Exponent1 == null)
 						{
-							// Missing CRT exponents are derived from the private exponent and the
-							// prime adjusted by the constant, as used for raw keys without them.
-							this.Exponent1 = this.PrivateExponent.K(this.Prime1.a(BigNumber.hl));
+							// Missing CRT exponents are derived as d mod (p - 1) and d mod (q - 1),
+							// as used for raw keys without them.
+							this.Exponent1 = this.PrivateExponent.Mod(this.Prime1.Subtract(BigNumber.One));
 						}
 						if (this.Exponent2 == null)
 						{
-							this.Exponent2 = this.PrivateExponent.K(this.Prime2.a(BigNumber.hl));
+							this.Exponent2 = this.PrivateExponent.Mod(this.Prime2.Subtract(BigNumber.One));
 						}
 						if (this.Coefficient == null)
 						{
 							// The coefficient is derived from the two primes when not supplied.
-							this.Coefficient = this.Prime2.b(this.Prime1);
+							this.Coefficient = this.Prime2.ModInverse(this.Prime1);
 						}
-						this.Key = nq.Y(new RsaPrivateParameters(this.Modulus, this.PublicExponent, this.PrivateExponent, this.Prime1, this.Prime2, this.Exponent1, this.Exponent2, this.Coefficient));
+						this.Key = provider.CreatePrivateKey(new RsaPrivateParameters(this.Modulus, this.PublicExponent, this.PrivateExponent, this.Prime1, this.Prime2, this.Exponent1, this.Exponent2, this.Coefficient));
 					}
 					else
 					{
-						this.Key = nq.Y(new RsaPrivateExponentParameters(this.Modulus, this.PrivateExponent));
+						this.Key = provider.CreatePrivateKey(new RsaPrivateExponentParameters(this.Modulus, this.PrivateExponent));
 					}
 				}
 			}

@@ -8,33 +8,33 @@ namespace App.Tagging
 		{
 			// Same wrong-password mapping as the private readers, even though no decryption is
 			// involved in reading public data.
-			Asn1Decoder wa = new Asn1Decoder(keyDer);
-			byte[] l1 = null;
+			Asn1Decoder decoder = new Asn1Decoder(keyDer);
+			byte[] element = null;
 			try
 			{
-				wa.wc();
-				l1 = wa.wj();
+				decoder.ReadSequence();
+				element = decoder.ReadElement();
 			}
 			catch (Exception)
 			{
 				throw new ControlException(280, "Error decoding key: password was incorrect.");
 			}
-			if ((wa.ww() & 16) == 16)
+			if ((decoder.GetTag() & 16) == 16)
 			{
-				Asn1Decoder pro = new Asn1Decoder(l1);
-				pro.wr();
-				pro.wY();
-				l1 = wa.wj();
+				Asn1Decoder algorithm = new Asn1Decoder(element);
+				algorithm.ReadOid();
+				algorithm.SkipParameters();
+				element = decoder.ReadElement();
 			}
 			// When both low bits are set, the first byte of the value is dropped and the rest
 			// decoded as a new structure holding the key.
-			if ((wa.ww() & 3) == 3)
+			if ((decoder.GetTag() & 3) == 3)
 			{
-				wa = new Asn1Decoder(ArrayHelper.CopyRange(l1, 1, (int)l1.Length - 1));
-				wa.wc();
-				l1 = wa.wj();
+				decoder = new Asn1Decoder(ArrayHelper.CopyRange(element, 1, element.Length - 1));
+				decoder.ReadSequence();
+				element = decoder.ReadElement();
 			}
-			if ((wa.ww() & 2) != 2)
+			if ((decoder.GetTag() & 2) != 2)
 			{
 				throw new ControlException(280, "Unknown ASN.1 format for RSA key.");
 			}
@@ -42,8 +42,8 @@ namespace App.Tagging
 			{
 				// Only modulus and public exponent are read; CreateKey then builds public
 				// parameters only.
-				Modulus = new BigNumber(1, l1);
-				PublicExponent = new BigNumber(1, wa.wj());
+				Modulus = new BigNumber(1, element);
+				PublicExponent = new BigNumber(1, decoder.ReadElement());
 			}
 			catch (Exception)
 			{

@@ -10,14 +10,14 @@ namespace App.Tagging
 			{
 				// This raw layout stores exponents before the modulus and the coefficient before
 				// the primes; the CRT exponents are absent and get derived in CreateKey.
-				Asn1RawDecoder wa = new Asn1RawDecoder(pvk);
-				wa.wo();
-				PublicExponent = new BigNumber(1, wa.wj());
-				PrivateExponent = new BigNumber(1, wa.wj());
-				Modulus = new BigNumber(1, wa.wj());
-				Coefficient = new BigNumber(1, wa.wj());
-				Prime1 = new BigNumber(1, wa.wj());
-				Prime2 = new BigNumber(1, wa.wj());
+				Asn1RawDecoder decoder = new Asn1RawDecoder(pvk);
+				decoder.ReadUInt32();
+				PublicExponent = new BigNumber(1, decoder.ReadInteger());
+				PrivateExponent = new BigNumber(1, decoder.ReadInteger());
+				Modulus = new BigNumber(1, decoder.ReadInteger());
+				Coefficient = new BigNumber(1, decoder.ReadInteger());
+				Prime1 = new BigNumber(1, decoder.ReadInteger());
+				Prime2 = new BigNumber(1, decoder.ReadInteger());
 			}
 			catch (Exception)
 			{

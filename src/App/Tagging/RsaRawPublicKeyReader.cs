@@ -4,13 +4,13 @@ namespace App.Tagging
 {
 	internal sealed class RsaRawPublicKeyReader : RsaKeyParserBase
 	{
-		public RsaRawPublicKeyReader(Asn1RawDecoder wa, string password)
+		public RsaRawPublicKeyReader(Asn1RawDecoder decoder, string password)
 		{
 			try
 			{
 				// The caller owns and positions the decoder; exponent precedes modulus here.
-				PublicExponent = new BigNumber(1, wa.wu());
-				Modulus = new BigNumber(1, wa.wu());
+				PublicExponent = new BigNumber(1, decoder.ReadString());
+				Modulus = new BigNumber(1, decoder.ReadString());
 			}
 			catch (Exception)
 			{
