@@ -16,7 +16,7 @@ namespace ConnectorUI.Tests
 			public string Address;
 			public int Port;
 
-			public void m(byte[] data, string address, int port)
+			public void OnDataReceived(byte[] data, string address, int port)
 			{
 				Data = data;
 				Address = address;
@@ -24,9 +24,9 @@ namespace ConnectorUI.Tests
 				Received.Set();
 			}
 
-			public void m(int code, string message) { }
+			public void OnError(int code, string message) { }
 
-			public void m() { }
+			public void OnWriteReady() { }
 		}
 
 		static UdpBridgeControl Open(object sink)
@@ -113,11 +113,11 @@ namespace ConnectorUI.Tests
 			{
 				File.WriteAllText(path, "old");
 				var writer = new SafeFileWriter(path);
-				writer.m.Write(new byte[] { 65, 66 }, 0, 2);
-				writer.m.Dispose();
+				writer.stream.Write(new byte[] { 65, 66 }, 0, 2);
+				writer.stream.Dispose();
 				writer = new SafeFileWriter(path, true);
-				writer.m.WriteByte(67);
-				writer.m.Dispose();
+				writer.stream.WriteByte(67);
+				writer.stream.Dispose();
 				Assert.Equal("ABC", File.ReadAllText(path));
 			}
 			finally

@@ -7,14 +7,6 @@ namespace App.Tagging
 	/// </summary>
 	internal abstract class FileHandleBase
 	{
-		internal Stream m;
-	}
-
-	internal static class FileOpener
-	{
-		internal static Stream c(string path, FileMode mode, FileAccess access, FileShare share)
-		{
-			return new FileStream(path, mode, access, share);
-		}
+		internal Stream stream;
 	}
 }

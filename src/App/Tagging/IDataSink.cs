@@ -8,13 +8,13 @@ namespace App.Tagging
 		/// <summary>
 		/// A datagram arrived from address and port.
 		/// </summary>
-		void m(byte[] data, string address, int port);
+		void OnDataReceived(byte[] data, string address, int port);
 
-		void m(int code, string message);
+		void OnError(int code, string message);
 
 		/// <summary>
 		/// Sending is possible again.
 		/// </summary>
-		void m();
+		void OnWriteReady();
 	}
 }

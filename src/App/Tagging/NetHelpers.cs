@@ -4,27 +4,15 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
-using System.Threading;
 
 namespace App.Tagging
 {
-	internal static class fb
-	{
-		/// <summary>
-		/// Major version of the operating system.
-		/// </summary>
-		internal static int wc()
-		{
-			return Environment.OSVersion.Version.Major;
-		}
-	}
-
 	internal static class AddressFinder
 	{
 		/// <summary>
 		/// This machine's addresses of one family.
 		/// </summary>
-		internal static ArrayList z(bool ipv6)
+		internal static ArrayList GetAddresses(bool ipv6)
 		{
 			ArrayList list = new ArrayList();
 			AddressFamily family = ipv6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork;
@@ -39,19 +27,6 @@ namespace App.Tagging
 				}
 			}
 			return list;
-		}
-	}
-
-	internal static class CompletionNotifier
-	{
-		internal static void X(object obj)
-		{
-			Monitor.PulseAll(obj);
-		}
-
-		internal static void c(object obj, int ms)
-		{
-			Monitor.Wait(obj, ms);
 		}
 	}
 
@@ -90,7 +65,7 @@ namespace App.Tagging
 		/// Removes the socket remove from its flow, then adds the socket add to a flow of the traffic
 		/// type, with parameter as its outgoing DSCP value when set.
 		/// </summary>
-		internal static void m(Socket remove, Socket add, ref IntPtr handle, short trafficType, ref int flowId, int parameter)
+		internal static void UpdateFlow(Socket remove, Socket add, ref IntPtr handle, short trafficType, ref int flowId, int parameter)
 		{
 			if (remove != null && handle != IntPtr.Zero && flowId != 0)
 			{
@@ -120,7 +95,7 @@ namespace App.Tagging
 			}
 		}
 
-		internal static void z(ref IntPtr handle)
+		internal static void CloseHandle(ref IntPtr handle)
 		{
 			QOSCloseHandle(handle);
 			handle = IntPtr.Zero;

@@ -16,7 +16,7 @@ namespace App.Tagging
         {
             // Create empties an existing file; any open failure becomes an IOException wrapping
             // the original.
-            try { this.m = FileOpener.c(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, share); }
+            try { this.stream = new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, share); }
             catch (Exception ex) { throw new IOException(ex.Message, ex); }
         }
         #endregion

@@ -7,10 +7,7 @@ namespace App.Tagging
 		private IDataSink sink;
 		internal UdpBridgeControl(object sink, object owner) : base(owner)
 		{
-			if (sink is IDataSink)
-			{
-				this.sink = (IDataSink)sink;
-			}
+			this.sink = sink as IDataSink;
 		}
 		protected override string GetLocalHostName()
 		{
@@ -21,13 +18,13 @@ namespace App.Tagging
 			base.OpenSocket();
 
 			if (qosTrafficType != 0 || qosParameter != 0)
-				SocketNative.m(null, socket, ref qosHandle, qosTrafficType, ref qosFlowId, qosParameter);
+				SocketNative.UpdateFlow(null, socket, ref qosHandle, qosTrafficType, ref qosFlowId, qosParameter);
 		}
 
 		protected override void CloseSocket()
 		{
 			if (qosTrafficType != 0 || qosParameter != 0)
-				SocketNative.m(socket, null, ref qosHandle, qosTrafficType, ref qosFlowId, qosParameter);
+				SocketNative.UpdateFlow(socket, null, ref qosHandle, qosTrafficType, ref qosFlowId, qosParameter);
 
 			base.CloseSocket();
 		}
@@ -56,21 +53,21 @@ namespace App.Tagging
 		{
 			if (this.sink != null && pendingError == null)
 			{
-				this.sink.m(data, address, port);
+				this.sink.OnDataReceived(data, address, port);
 			}
 		}
 		public override void OnError(int code, string message)
 		{
 			if (this.sink != null)
 			{
-				this.sink.m(code, message);
+				this.sink.OnError(code, message);
 			}
 		}
 		public override void OnWriteReady()
 		{
 			if (sink != null && pendingError == null)
 			{
-				sink.m();
+				sink.OnWriteReady();
 			}
 		}
 	}

@@ -24,7 +24,7 @@ namespace App.Tagging
 			base.ReleaseResources(disposing);
 			if (qosHandle != IntPtr.Zero)
 			{
-				SocketNative.z(ref qosHandle);
+				SocketNative.CloseHandle(ref qosHandle);
 			}
 		}
 		private int maxPacketSize = 4096;
@@ -34,8 +34,8 @@ namespace App.Tagging
 		private string localHost = "";
 		private int localPort = 0;
 		private bool active = false;
-		private int inBufferSize = (fb.wc() < 6) ? 65536 : 0;
-		private int outBufferSize = (fb.wc() < 6) ? 65536 : 0;
+		private int inBufferSize = (Environment.OSVersion.Version.Major < 6) ? 65536 : 0;
+		private int outBufferSize = (Environment.OSVersion.Version.Major < 6) ? 65536 : 0;
 		private bool receiveEnabled = true;
 		private bool useConnection = false;
 		private bool dontRoute = false;
@@ -466,7 +466,7 @@ namespace App.Tagging
 		protected IPAddress FindLinkLocalAddress()
 		{
 			long key = (remoteAddress == null) ? 0L : remoteAddress.ScopeId;
-			ArrayList list = AddressFinder.z(useIPv6);
+			ArrayList list = AddressFinder.GetAddresses(useIPv6);
 			if (key > 0L)
 			{
 				for (int i = 0; i < list.Count; i++)
@@ -885,7 +885,7 @@ namespace App.Tagging
 				{
 					pendingError = new ControlException(ex);
 				}
-				CompletionNotifier.X(syncRoot);
+				Monitor.PulseAll(syncRoot);
 			}
 		}
 		internal string GetLocalHost()
@@ -1011,7 +1011,7 @@ namespace App.Tagging
 				{
 					pendingError = new ControlException(ex);
 				}
-				CompletionNotifier.X(syncRoot);
+				Monitor.PulseAll(syncRoot);
 			}
 		}
 		internal void SetRemotePort(int port)
@@ -1084,7 +1084,7 @@ namespace App.Tagging
 
 					while (!receiveEnabled)
 					{
-						CompletionNotifier.c(syncRoot, 100);
+						Monitor.Wait(syncRoot, 100);
 						if (result.AsyncState != socket)
 						{
 							return;

@@ -123,7 +123,7 @@ namespace nsoftware.InQB
                 OnLog(this, new LogEventArgs(message));
         }
 
-        void IDataSink.m(byte[] data, string address, int port)
+        void IDataSink.OnDataReceived(byte[] data, string address, int port)
         {
             string text = Encoding.UTF8.GetString(data);
             if (text == ACTIVATE_MAIN_FORM)
@@ -137,12 +137,12 @@ namespace nsoftware.InQB
             }
         }
 
-        void IDataSink.m(int code, string message)
+        void IDataSink.OnError(int code, string message)
         {
             Log.Error(message);
         }
 
-        void IDataSink.m()
+        void IDataSink.OnWriteReady()
         {
         }
     }
