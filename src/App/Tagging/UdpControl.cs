@@ -198,7 +198,7 @@ namespace App.Tagging
 			{
 				if (option.IsQuery())
 				{
-					return ((capturePacketInfo == true) ? "True" : "False");
+					return capturePacketInfo.ToString();
 				}
 				else
 				{
@@ -285,7 +285,7 @@ namespace App.Tagging
 			{
 				try
 				{
-					timeToLive = (int)socket.GetSocketOption(useIPv6 ? SocketOptionLevel.IPv6 : SocketOptionLevel.IP, SocketOptionName.ReuseAddress);
+					timeToLive = (int)socket.GetSocketOption(useIPv6 ? SocketOptionLevel.IPv6 : SocketOptionLevel.IP, SocketOptionName.IpTimeToLive);
 				}
 				catch
 				{
@@ -300,12 +300,11 @@ namespace App.Tagging
 			{
 				try
 				{
-					socket.SetSocketOption(useIPv6 ? SocketOptionLevel.IPv6 : SocketOptionLevel.IP, SocketOptionName.ReuseAddress, value);
+					socket.SetSocketOption(useIPv6 ? SocketOptionLevel.IPv6 : SocketOptionLevel.IP, SocketOptionName.IpTimeToLive, value);
 				}
 				catch (Exception e)
 				{
-					string message = "Cold not set TimetoLive: " + e.Message;
-					throw new ControlException(700, message);
+					throw new ControlException(700, "Cold not set TimetoLive: " + e.Message);
 				}
 			}
 		}
@@ -334,8 +333,7 @@ namespace App.Tagging
 				}
 				catch (Exception e)
 				{
-					string message = "Could not set QOSFlags: " + e.Message;
-					throw new ControlException(700, message);
+					throw new ControlException(700, "Could not set QOSFlags: " + e.Message);
 				}
 			}
 		}
@@ -454,7 +452,7 @@ namespace App.Tagging
 			{
 				timeToLive = GetTimeToLive();
 			}
-			bool broadcast = ((int)socket.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast) == 0) ? false : true;
+			bool broadcast = (int)socket.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast) != 0;
 			if (broadcast != IsBroadcastAddress())
 				socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, IsBroadcastAddress() ? 1 : 0);
 		}
@@ -495,8 +493,7 @@ namespace App.Tagging
 				}
 			}
 
-			const string message = "Could not find a valid IPv6 link local address.";
-			throw new ControlException(118, message);
+			throw new ControlException(118, "Could not find a valid IPv6 link local address.");
 		}
 		protected virtual bool CanBroadcast()
 		{
@@ -504,7 +501,7 @@ namespace App.Tagging
 		}
 		protected bool IsBroadcastAddress()
 		{
-			return (remoteAddress == IPAddress.Broadcast) ? true : false;
+			return remoteAddress == IPAddress.Broadcast;
 		}
 		protected virtual void ValidateRemoteEndPoint()
 		{
@@ -518,8 +515,7 @@ namespace App.Tagging
 				{
 					if (remotePort == 0)
 					{
-						const string message = "RemotePort can't be zero. Please specify a valid service port number.";
-						throw new ControlException(116, message);
+						throw new ControlException(116, "RemotePort can't be zero. Please specify a valid service port number.");
 					}
 					else
 					{
@@ -705,7 +701,7 @@ namespace App.Tagging
 					}
 					catch (Exception e)
 					{
-						if (e is SocketException && ((SocketException)e).ErrorCode == 10035)
+						if (e is SocketException && ((SocketException)e).ErrorCode == (int)SocketError.WouldBlock)
 						{
 							ThreadPool.QueueUserWorkItem(writeRetryCallback, socket);
 							retryQueued = true;
@@ -786,8 +782,7 @@ namespace App.Tagging
 					}
 					catch (Exception e)
 					{
-						string message = "Could not set InBufferSize: " + e.Message;
-						throw new ControlException(700, message);
+						throw new ControlException(700, "Could not set InBufferSize: " + e.Message);
 					}
 				}
 
@@ -813,8 +808,7 @@ namespace App.Tagging
 					}
 					catch (Exception e)
 					{
-						string message = "Could not set OutBufferSize: " + e.Message;
-						throw new ControlException(700, message);
+						throw new ControlException(700, "Could not set OutBufferSize: " + e.Message);
 					}
 				}
 
@@ -873,7 +867,7 @@ namespace App.Tagging
 					localAddress = entry.AddressList[0];
 					for (int i = 0; i < entry.AddressList.Length; i++)
 					{
-						if ((int)entry.AddressList[i].AddressFamily == (useIPv6 ? 23 : 2))
+						if (entry.AddressList[i].AddressFamily == (useIPv6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork))
 						{
 							localAddress = entry.AddressList[i];
 							break;
@@ -995,7 +989,7 @@ namespace App.Tagging
 					IPHostEntry entry = Dns.EndGetHostEntry(result);
 					for (int i = 0; i < entry.AddressList.Length; i++)
 					{
-						if ((int)entry.AddressList[i].AddressFamily == (useIPv6 ? 23 : 2))
+						if (entry.AddressList[i].AddressFamily == (useIPv6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork))
 						{
 							remoteAddress = entry.AddressList[i];
 							break;
@@ -1110,12 +1104,12 @@ namespace App.Tagging
 						int code = ((SocketException)ex).ErrorCode;
 						switch (code)
 						{
-							case 10035: //WSAEWOULDBLOCK
-							case 10038: //WSAENOTSOCK
+							case (int)SocketError.WouldBlock:
+							case (int)SocketError.NotSocket:
 								break;
-							case 10054:  // Connection reset by peer.
-										 // Occurs ONLY with SocketType.Dgram.
-										 // Means the recipient is not present for the message.
+							case (int)SocketError.ConnectionReset:
+								// Occurs ONLY with SocketType.Dgram.
+								// Means the recipient is not present for the message.
 								OnError(code, "Destination unreachable (service unavailable?).");
 								break;
 							default:
