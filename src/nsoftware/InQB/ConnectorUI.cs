@@ -507,8 +507,8 @@ namespace nsoftware.InQB
 
 				try
 				{
-					bool IsStarted = QBConnectorServer.Instance.IsStarted;
-					bool startMornitorService = false;
+					bool wasStarted = QBConnectorServer.Instance.IsStarted;
+					bool modeChanged = false;
 
 					Configs.Instance.Save();
 					apply.Enabled = false;
@@ -519,13 +519,13 @@ namespace nsoftware.InQB
 					// checkbox value.
 					if(m_RunAsService != chkRunAsService.Checked)
 					{
-						startMornitorService = true;
+						modeChanged = true;
 						m_RunAsService = chkRunAsService.Checked;
 					}
 
-					if(IsStarted)
+					if(wasStarted)
 					{
-						if(startMornitorService)
+						if(modeChanged)
 						{
 							if(m_RunAsService)
 							{

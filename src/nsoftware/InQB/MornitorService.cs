@@ -40,7 +40,7 @@ namespace nsoftware.InQB
         public void Install()
         {
             // Only execute when service is not installed
-            int state = WaitForStableState();
+            WaitForStableState();
             if (!IsInstalled)
             {
                 Utils.ExeCommandAs(m_ExeFilePath, "-service install");
@@ -50,7 +50,7 @@ namespace nsoftware.InQB
         public void Uninstall()
         {
             // Only execute when service is installed
-            int state = WaitForStableState();
+            WaitForStableState();
             if (IsInstalled)
             {
                 Utils.ExeCommandAs(m_ExeFilePath, "-service delete");
